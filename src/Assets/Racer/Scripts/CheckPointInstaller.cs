@@ -1,0 +1,32 @@
+using UnityEngine;
+
+public class CheckPointInstaller : MonoBehaviour
+{
+
+    
+	[ContextMenu("Set")]
+	public void Set()
+	{
+        Up();
+
+        Ray ray = new Ray(transform.position, Vector3.down);
+
+        RaycastHit raycastHit = new RaycastHit();
+
+        Physics.Raycast(ray, out raycastHit);
+
+        if (raycastHit.collider != null && raycastHit.collider.gameObject.CompareTag("Terrain"))
+        {
+            transform.position = raycastHit.point;
+        }
+	}
+
+    private void Up()
+    {
+        Vector3 posUp = transform.position;
+        posUp.y = 256;
+
+        transform.position = posUp;
+        
+    }
+}

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+
+[System.Serializable]
+public class ListMaterials
+{	
+	public Material[] materials;
+}
+
+[System.Serializable]
+public class ListMeshs
+{	
+	public Mesh[] meshs;
+}

@@ -1,0 +1,6 @@
+public enum MenuState
+{
+	Levels,
+	Garage,
+    Upgrade
+}

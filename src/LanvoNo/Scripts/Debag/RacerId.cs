@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class RacerId : MonoBehaviour
+{
+    public int id;
+}
