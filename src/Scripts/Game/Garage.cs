@@ -3,13 +3,6 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.UI;
 
-public enum Upgrade
-{
-	Engine,
-	Brakes,
-	Tires
-}
-
 public class Garage : MonoBehaviour
 {
 	public CarManager[] Cars;

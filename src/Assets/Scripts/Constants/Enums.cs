@@ -1,7 +1,8 @@
 public enum GameMode
 {
     Career,
-    SingleRide
+    SingleRide,
+    Lap
 }
 
 public enum Upgrade
@@ -25,7 +26,7 @@ public enum CarType
 
 public enum TypeBounding
 {
-    Empty,
+    None,
     Both,
     Renderer,
     Collider

@@ -1,6 +1,0 @@
-public enum MenuState
-{
-	Levels,
-	Garage,
-    Upgrade
-}
