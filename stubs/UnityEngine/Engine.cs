@@ -395,14 +395,16 @@ namespace UnityEngine
         public static bool QuitRequested => Engine.quit;
         public static IEnumerable<GameObject> Roots => Engine.Hierarchy(true).Where(go => go.transform.parent == null).ToArray();
 
-        /** The object at a path of names from its root, separated by '/'. */
-        public static GameObject Find(string path)
+        /** The object at a path of names from its root, separated by '/'; active objects first.
+         *  A popup's name carries its state ("Garage [X] "): the path may leave the state out. */
+        public static GameObject Find(string path) => Find(Roots.Select(r => r.transform), path.Split('/'), 0)?.gameObject;
+
+        static Transform Find(IEnumerable<Transform> candidates, string[] names, int i)
         {
-            var parts = path.Split(new[] { '/' }, 2);
-            foreach (var root in Roots.Where(r => r.name == parts[0]))
+            foreach (var t in candidates.Where(t => t.name == names[i] || t.name.StartsWith(names[i] + " [")).OrderBy(t => !t.gameObject.activeInHierarchy))
             {
-                var t = parts.Length == 1 ? root.transform : root.transform.Find(parts[1]);
-                if (t != null) return t.gameObject;
+                var found = i == names.Length - 1 ? t : Find(t.children, names, i + 1);
+                if (found != null) return found;
             }
             return null;
         }

@@ -20,10 +20,11 @@ namespace UnityEngine
 
         internal static Bounds WorldBox(Transform t, Bounds local)
         {
-            var box = new Bounds(t.TransformPoint(local.center), Vector3.zero);
+            var m = t.localToWorldMatrix;
+            var box = new Bounds(m.MultiplyPoint3x4(local.center), Vector3.zero);
             var e = local.extents;
             for (int i = 0; i < 8; i++)
-                box.Encapsulate(t.TransformPoint(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
+                box.Encapsulate(m.MultiplyPoint3x4(local.center + new Vector3((i & 1) == 0 ? -e.x : e.x, (i & 2) == 0 ? -e.y : e.y, (i & 4) == 0 ? -e.z : e.z)));
             return box;
         }
     }
@@ -182,6 +183,7 @@ namespace UnityEngine
                     body.transform.position += body.velocity * step;
 
             var live = Live();
+            var boxes = live.Select(c => c.bounds).ToArray();
             var nowTriggers = new HashSet<(Collider, Collider)>();
             var nowTouching = new HashSet<(Collider, Collider)>();
             for (int i = 0; i < live.Length; i++)
@@ -191,7 +193,7 @@ namespace UnityEngine
                     if (a.isTrigger && b.isTrigger) continue;
                     var body = a.attachedRigidbody;
                     if (body != null && body == b.attachedRigidbody) continue;
-                    if (!a.bounds.Intersects(b.bounds)) continue;
+                    if (!boxes[i].Intersects(boxes[j])) continue;
                     if (b.isTrigger) (a, b) = (b, a);
                     if (a.isTrigger)
                         nowTriggers.Add((a, b));

@@ -37,7 +37,7 @@ namespace UnityEngine
                 if (f.GetValue(o) != null) continue;
                 var t = f.FieldType;
                 if (t == typeof(string)) f.SetValue(o, "");
-                else if (t.IsArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
+                else if (t.IsSZArray) f.SetValue(o, Array.CreateInstance(t.GetElementType(), 0));
                 else if (IsList(t)) f.SetValue(o, Activator.CreateInstance(t));
                 else if (IsSerializableClass(t) && depth < 7)
                 {
@@ -65,7 +65,7 @@ namespace UnityEngine
                 case null: return null;
                 case Object o: return map.TryGetValue(o, out var mapped) ? mapped : o;
                 case string _: case ValueType _: case Delegate _: return v;
-                case Array a:
+                case Array a when a.GetType().IsSZArray:
                     var array = Array.CreateInstance(a.GetType().GetElementType(), a.Length);
                     for (int i = 0; i < a.Length; i++) array.SetValue(Copy(a.GetValue(i), map), i);
                     return array;

@@ -23,7 +23,7 @@ public class GameCheats : MonoBehaviour {
 
   public void GetGold()
   {
-    
+    PlayerData.AddGold(1000);
   }
 
   public void RefillHealth()
@@ -33,6 +33,6 @@ public class GameCheats : MonoBehaviour {
 
   public void ClearAllData()
   {
-    
+    PlayerData.Instance.ClearData();
   }
 }

@@ -69,6 +69,7 @@ public class PlayerController : MonoBehaviour
 			    currentPlayerCarGO = Cars[i].gameObject;
 			    currentPlayerCarTransform = currentPlayerCarGO.transform;
 			    playerRigidbody = Cars[i].rb;
+			    Cars[i].Init(true);
 		    }
 		    else
 		    {

@@ -44,7 +44,7 @@ public class RaceController : MonoBehaviour
     {
         int trackId = races[PlayerData.Instance.missionLevel-1].trackId;
 
-        int loopingCount = races[PlayerData.Instance.missionLevel].lapCount;
+        int loopingCount = races[PlayerData.Instance.missionLevel-1].lapCount;
 
         Debug.LogFormat("Task id:= {0} lapcount:= {1}", trackId, loopingCount);
         var circleTime = LapTimes[trackId];

@@ -14,21 +14,21 @@ public class URLButton : MonoBehaviour
 
 	void SetCompanyName() 
 	{
-		switch (bundle.Substring (0, 15)) 
+		switch (bundle) 
 		{
-		case "com.evrotro":
+		case var b when b.StartsWith("com.evrotro"):
 			companyName = "Sample+Publisher+One";
 			break;
-		case "com.sellatia":
+		case var b when b.StartsWith("com.sellatia"):
 			companyName = "Sample+Publisher+Two";
 			break;
-		case "com.zalteza":
+		case var b when b.StartsWith("com.zalteza"):
 			companyName = "Sample+Publisher+Three";
 			break;
-		case "com.renvezo":
+		case var b when b.StartsWith("com.renvezo"):
 			companyName = "Sample+Publisher+Four";
 			break;
-		case "com.bridavan":
+		case var b when b.StartsWith("com.bridavan"):
 			companyName = "Sample+Publisher+Five";
 			break;
 		}

@@ -60,8 +60,8 @@ public class Garage : MonoBehaviour
 		UnityEngine.Events.UnityAction BuyButton = MenuController.Instance.OnBuyButtonClick;
 		
 		Image lockImage = GoButton.transform.GetChild(0).GetComponent<Image>();
-		Image priceImage = GoButton.transform.GetChild(0).GetComponentInChildren<Image>();
-		Text priceText = GoButton.transform.GetChild(0).GetComponentInChildren<Text>();
+		Image priceImage = GoButton.transform.GetChild(0).GetComponentInChildren<Image>(true);
+		Text priceText = GoButton.transform.GetChild(0).GetComponentInChildren<Text>(true);
 
 		bool haveGold = PlayerData.HaveGold(car.price);
 

@@ -24,6 +24,7 @@ public class UpgradeParameter : MonoBehaviour
 
 	public void OnUpgrade()
 	{
+		int price = StartPrice + (PlayerData.GetCurrentUpgradeLevel(upgrade) - 1) * IncremetPrice;
 		PlayerData.UpgradeCar(upgrade);
 		UpdateValues();
 		int currentLevel = PlayerData.GetCurrentUpgradeLevel(upgrade);
@@ -31,7 +32,6 @@ public class UpgradeParameter : MonoBehaviour
 		{
 			UpgradeButton.gameObject.SetActive(false);
 		}
-		int price = StartPrice + currentLevel * IncremetPrice;
 		if (PlayerData.HaveGold(price))
 		{
 			PlayerData.AddGold(-price);

@@ -11,5 +11,9 @@ public class ChooseSteering : MonoBehaviour
 
     void OnEnable()
     {
+        for (int i = 0; i < steeringsSelectedImages.Length; i++)
+        {
+            steeringsSelectedImages[i].sprite = i == PlayerData.steeringType ? selectImage : notSelectImage;
+        }
     }
 }

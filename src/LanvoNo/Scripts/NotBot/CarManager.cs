@@ -87,7 +87,7 @@ public class CarManager : Mono3DBehaviour {
     {
         steerModification = PlayerData.currentCarData.UpgradeLevels[Upgrade.Tires] / 20f;
         engineModification = RCC.engineTorque * PlayerData.currentCarData.UpgradeLevels[Upgrade.Engine];
-        brakeModification = RCC.brake * PlayerData.currentCarData.UpgradeLevels[Upgrade.Engine];
+        brakeModification = RCC.brake * PlayerData.currentCarData.UpgradeLevels[Upgrade.Brakes];
 
         RCC.steerHelper = steerModification;
         RCC.engineTorque = engineModification;
