@@ -1,0 +1,60 @@
+using System.IO;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/** Plays the game through the example's scenes and commands, as a player would. */
+static class Play
+{
+    public const string GoButton = "Canvas/Garage/Back/GoButton";
+    public static string SaveFile => Application.persistentDataPath + "/playerDatav0_1.dat";
+
+    /** A first run: no save file yet, the menu loaded. */
+    public static void NewGame()
+    {
+        Host.Reset();
+        File.Delete(SaveFile);
+        ExampleGame.Start();
+    }
+
+    /** The game started again, with what it saved. */
+    public static void Restart()
+    {
+        Host.Reset();
+        ExampleGame.Start();
+    }
+
+    public static string Do(string command)
+    {
+        var screen = ExampleGame.Run(command);
+        Assert.DoesNotContain("can't", screen);
+        return screen;
+    }
+
+    public static T Find<T>(string path) => Host.Find(path).GetComponent<T>();
+    public static string Text(string path) => Find<Text>(path).text;
+    public static string Level(int level) => "Canvas/Levels/Back/Content/Block_" + ((level - 1) / 15 + 1) + "/" + level;
+
+    public static void ToGarage(string mode = "Career")
+    {
+        Do("click Canvas/ChooseGameMode/Back/" + mode);
+        Do("click " + Level(1));
+    }
+
+    /** From the menu to a live race, past the countdown. */
+    public static void Race(string mode = "Career")
+    {
+        ToGarage(mode);
+        Do("click " + GoButton);
+        Do("wait 5");
+    }
+
+    public static GameController Game => GameController.Instance;
+
+    /** Drives a car through the gates in order, then over the finish. */
+    public static void Lap(string car = "Player/Jeep")
+    {
+        foreach (var gate in new[] { "0 0 100", "100 0 100", "100 0 0", "0 0 0" })
+            Do("move " + car + " " + gate);
+    }
+}
