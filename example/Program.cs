@@ -46,14 +46,19 @@ public static class ExampleGame
                 if (error == null) Host.Frame();
                 break;
             case "wait":
-                Host.Wait(float.Parse(arg, CultureInfo.InvariantCulture));
+                if (Number(arg, out float seconds)) Host.Wait(seconds);
+                else error = "not a number of seconds: " + arg;
                 break;
             case "move":
-                var target = Host.Find(string.Join(" ", words.Skip(1).Take(words.Length - 4)));
-                if (target == null || words.Length < 5) { error = "no object to move in: " + arg; break; }
-                var p = words.Skip(words.Length - 3).Select(w => float.Parse(w, CultureInfo.InvariantCulture)).ToArray();
-                target.transform.position = new Vector3(p[0], p[1], p[2]);
-                Host.Frame();
+                var target = words.Length < 5 ? null : Host.Find(string.Join(" ", words.Skip(1).Take(words.Length - 4)));
+                var p = new float[3];
+                if (target == null || Enumerable.Range(0, 3).Any(i => !Number(words[words.Length - 3 + i], out p[i])))
+                    error = "no object and position in: " + arg;
+                else
+                {
+                    target.transform.position = new Vector3(p[0], p[1], p[2]);
+                    Host.Frame();
+                }
                 break;
             case "key":
                 if (Enum.TryParse(arg, true, out KeyCode key)) Host.PressKey(key);
@@ -70,6 +75,8 @@ public static class ExampleGame
         }
         return (error == null ? "" : "can't: " + error + "\n") + Screen(false);
     }
+
+    static bool Number(string text, out float value) => float.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out value);
 
     /** The active objects as a tree: the UI only, or with the world's objects and their positions. */
     public static string Screen(bool all)
