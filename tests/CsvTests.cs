@@ -1,3 +1,4 @@
+using System.Linq;
 using CSVTool;
 using UnityEngine;
 using Xunit;
@@ -23,5 +24,26 @@ public class CsvTests
         Assert.Equal("say \"hi\"", csv["C3"].Value);
         Assert.Equal("Jeep", csv.FindFirst("Jeep").Value);
         Assert.Equal("400", csv.Intersection("Price", "Rover").Value);
+    }
+
+    [Fact]
+    public void FindsAllRowsLinesIntersectionsSubTableAndConvertsCells()
+    {
+        var csv = Parse("Name,Type,Price,Used\nJeep,Car,0,True\nRover,Car,400,1\nHummer,Truck,2.5,0");
+
+        Assert.Equal(new[] { "B2", "B3" }, csv.FindAll("Car").Select(c => c.adress));
+        Assert.Equal(new[] { "0", "400", "2.5" }, csv.GetRowsByName("Price")[0].Select(c => c.Value));
+        Assert.Equal(new[] { "Car", "400", "1" }, csv.GetLinesByName("Rover")[0].Select(c => c.Value));
+        Assert.Equal(new[] { "B2", "B3" }, csv.Intersections("Type", "Car").Select(c => c.adress));
+        var sub = csv.GetSubTable("B2", "C3");
+        Assert.Equal(4, sub.Grid.Count);
+        Assert.Equal("400", sub["C3"].Value);
+        Assert.Null(sub.FindFirst("Jeep"));
+
+        Assert.Equal(400, csv["C3"].AsInt);
+        Assert.Equal(2.5f, csv["C4"].AsFloat);
+        Assert.Equal(2.5, csv["C4"].AsDouble);
+        Assert.Equal(new[] { true, true, false }, csv.GetRowsByName("Used")[0].Select(c => c.AsBool));
+        Assert.Equal(CarType.Hummer, csv["A4"].GetAsEnum<CarType>());
     }
 }

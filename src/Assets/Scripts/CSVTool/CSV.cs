@@ -328,7 +328,7 @@ namespace CSVTool
             {
                 if (cellInLine.coordinate.x == CellInRow.coordinate.x)
                 {
-                    result.Add(Intersection(cellInLine, CellInRow));
+                    result.Add(Intersection(CellInRow, cellInLine));
                 }
             }
 

@@ -25,8 +25,8 @@ public class KostilBody : MonoBehaviour
     {
         while (true)
         {
-            curentVelosVector3 = SelfRigidbody.velocity;
             yield return new WaitForFixedUpdate();
+            curentVelosVector3 = SelfRigidbody.velocity;
             float distansDelta = Vector3.Distance(oldVelosVector3, curentVelosVector3);
             if (distansDelta > RangeLimitChange)
             {
