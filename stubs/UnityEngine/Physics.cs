@@ -85,9 +85,6 @@ namespace UnityEngine
     {
         public Collider collider;
         public ContactPoint[] contacts;
-        public GameObject gameObject => collider.gameObject;
-        public Rigidbody rigidbody => collider.attachedRigidbody;
-        public Vector3 relativeVelocity;
     }
 
     public struct LayerMask
@@ -165,7 +162,6 @@ namespace UnityEngine
         static Collision CollisionFor(Collider self, Collider other) => new Collision
         {
             collider = other,
-            relativeVelocity = (other.attachedRigidbody?.velocity ?? Vector3.zero) - (self.attachedRigidbody?.velocity ?? Vector3.zero),
             contacts = new[] { new ContactPoint
             {
                 point = other.bounds.ClosestPoint(self.bounds.center),

@@ -97,8 +97,6 @@ namespace UnityEngine
             var dir = worldPosition - position;
             if (dir != Vector3.zero) rotation = Quaternion.LookRotation(dir, Vector3.up);
         }
-
-        public void LookAt(Transform target) => LookAt(target.position);
     }
 
     public class RectTransform : Transform
