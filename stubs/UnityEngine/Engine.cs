@@ -23,9 +23,10 @@ namespace UnityEngine
 
         internal static void Register(GameObject go) => objects.Add(go);
 
+        internal static GameObject[] Roots() => objects.Where(go => go.transform.parent == null).ToArray();
+
         /** Every object in hierarchy order: the roots in creation order, each followed by its children. */
-        internal static IEnumerable<GameObject> Hierarchy(bool includeInactive) =>
-            objects.Where(go => go.transform.parent == null).ToArray().SelectMany(go => go.Subtree(includeInactive));
+        internal static IEnumerable<GameObject> Hierarchy(bool includeInactive) => Roots().SelectMany(go => go.Subtree(includeInactive));
 
         static IEnumerable<Behaviour> Behaviours(bool includeInactive) =>
             Hierarchy(includeInactive).SelectMany(go => go.components.OfType<Behaviour>()).ToArray();
@@ -342,7 +343,7 @@ namespace UnityEngine
                 Debug.LogError("Scene '" + name + "' couldn't be loaded because it has not been added to the build settings");
                 return;
             }
-            foreach (var root in objects.Where(go => go.transform.parent == null && !go.keepOnLoad).ToArray())
+            foreach (var root in Roots().Where(go => !go.keepOnLoad))
                 DestroyNow(root);
             build();
         }
@@ -356,7 +357,7 @@ namespace UnityEngine
 
         internal static void Reset()
         {
-            foreach (var root in objects.Where(go => go.transform.parent == null).ToArray())
+            foreach (var root in Roots())
                 DestroyNow(root);
             coroutines.Clear();
             destroys.Clear();
@@ -393,7 +394,7 @@ namespace UnityEngine
         }
 
         public static bool QuitRequested => Engine.quit;
-        public static IEnumerable<GameObject> Roots => Engine.Hierarchy(true).Where(go => go.transform.parent == null).ToArray();
+        public static IEnumerable<GameObject> Roots => Engine.Roots();
 
         /** The object at a path of names from its root, separated by '/'; active objects first.
          *  A popup's name carries its state ("Garage [X] "): the path may leave the state out. */
