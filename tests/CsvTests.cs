@@ -24,6 +24,11 @@ public class CsvTests
         Assert.Equal("say \"hi\"", csv["C3"].Value);
         Assert.Equal("Jeep", csv.FindFirst("Jeep").Value);
         Assert.Equal("400", csv.Intersection("Price", "Rover").Value);
+
+        var wide = Parse(string.Join(",", Enumerable.Range(0, 53).Select(i => "c" + i)));
+        Assert.Equal("c27", wide["AB1"].Value);
+        Assert.Equal("c52", wide["BA1"].Value);
+        Assert.Equal(new[] { "Z1", "AB1", "BA1" }, new[] { "c25", "c27", "c52" }.Select(v => wide.FindFirst(v).adress));
     }
 
     [Fact]
@@ -35,6 +40,7 @@ public class CsvTests
         Assert.Equal(new[] { "0", "400", "2.5" }, csv.GetRowsByName("Price")[0].Select(c => c.Value));
         Assert.Equal(new[] { "Car", "400", "1" }, csv.GetLinesByName("Rover")[0].Select(c => c.Value));
         Assert.Equal(new[] { "B2", "B3" }, csv.Intersections("Type", "Car").Select(c => c.adress));
+        Assert.Equal("C3", csv.IntersectionWhithRow(csv["C1"], csv["A3"]).adress);
         var sub = csv.GetSubTable("B2", "C3");
         Assert.Equal(4, sub.Grid.Count);
         Assert.Equal("400", sub["C3"].Value);

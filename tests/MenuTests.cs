@@ -165,6 +165,7 @@ public class MenuTests
 
         Assert.NotNull(GameController.Instance);
         Assert.Null(UnityEngine.Object.FindObjectOfType<MenuController>());
+        Assert.False(Host.Find("Loading/Back").activeSelf);
     }
 
     [Fact]

@@ -84,6 +84,9 @@ public class PartsTests
         s.PlayLoop("hum");
         s.StopAll();
         Assert.DoesNotContain(src, a => a.isPlaying);
+        s.Play("beep");
+        Host.Wait(0.2f);
+        Assert.False(s.IsPlaying("beep"));
         Assert.Throws<KeyNotFoundException>(() => s.Play("none"));
     }
 
@@ -311,6 +314,9 @@ public class PartsTests
         Assert.True(t.GetChild(2).localPosition == new Vector3(0, 0.3f, 0));
         limiter.Set(2);
         Assert.Equal(new[] { true, true, false, false, false }, limiter.listObj.Select(o => o.activeSelf));
+        limiter.Spawn(3);
+        Host.Frame();
+        Assert.Equal(3, t.childCount);
         limiter.ClearSpawn();
         Host.Frame();
         Assert.Equal(0, t.childCount);

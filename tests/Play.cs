@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using UnityEngine;
 using UnityEngine.UI;
@@ -24,10 +25,24 @@ static class Play
         ExampleGame.Start();
     }
 
+    /** Runs a player's command: it must be one the game can do, and no script may throw on it. */
     public static string Do(string command)
     {
-        var screen = ExampleGame.Run(command);
+        var console = Console.Out;
+        var log = new StringWriter();
+        Console.SetOut(log);
+        string screen;
+        try
+        {
+            screen = ExampleGame.Run(command);
+        }
+        finally
+        {
+            Console.SetOut(console);
+            console.Write(log);
+        }
         Assert.DoesNotContain("can't", screen);
+        Assert.DoesNotContain("[exception]", log.ToString());
         return screen;
     }
 

@@ -149,11 +149,34 @@ public class RaceTests
         Do("click GameMenu/PauseMenu/Resume");
         Assert.Equal(1, Time.timeScale);
         Do("click GameMenu/Pause");
-        Do("click GameMenu/PauseMenu/Restart");
-        Assert.Equal("3", Text("GameMenu/StartTimer"));
         Do("click GameMenu/PauseMenu/Menu");
         Do("wait 0.1");
         Assert.NotNull(MenuController.Instance);
+    }
+
+    [Theory]
+    [InlineData("Career")]
+    [InlineData("SingleRide")]
+    public void RestartPutsTheCarsLeftBackOnTheirStartPointsAndCountsAgain(string mode)
+    {
+        NewGame();
+        Race(mode);
+        var cars = Game.player.Cars.Where(c => c != null).ToArray();
+        var starts = cars.Select(c => c.transform.position).ToArray();
+        foreach (var car in cars)
+            Do("move Player/" + car.name + " 0 0 100");
+        Do("wait 20");
+
+        Do("click GameMenu/Pause");
+        Do("click GameMenu/PauseMenu/Restart");
+        Assert.Equal("3", Text("GameMenu/StartTimer"));
+        Do("click GameMenu/PauseMenu/Resume");
+        Do("wait 3");
+
+        Assert.Equal(starts, cars.Select(c => c.transform.position));
+        Assert.Equal("START", Text("GameMenu/StartTimer"));
+        if (mode == "SingleRide")
+            Assert.Equal("2:10", Text("GameMenu/SingleRideTimer/Display/Time"));
     }
 
     [Fact]

@@ -116,6 +116,7 @@ public class Sounder : MonoBehaviour
             if (!s.isPlaying)
             {
                 s.clip = clip;
+                s.loop = false;
                 s.volume = volume;
                 s.Play();
                 return;
@@ -123,6 +124,7 @@ public class Sounder : MonoBehaviour
         }
         AudioSource sr = sources[Random.Range(0, SourcesCount)];
         sr.clip = clip;
+        sr.loop = false;
         sr.volume = volume;
         sr.Play();
     }

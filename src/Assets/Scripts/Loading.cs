@@ -59,5 +59,6 @@ public class Loading : MonoBehaviour
         yield return null;
 
         ao.allowSceneActivation = true;
+        Back.SetActive(false);
     }
 }

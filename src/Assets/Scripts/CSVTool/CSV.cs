@@ -265,7 +265,7 @@ namespace CSVTool
 
             foreach (var cell in CRows)
             {
-                if (cell.coordinate.x == CellInLine.coordinate.x)
+                if (cell.coordinate.y == CellInLine.coordinate.y)
                 {
                     result = cell;
                     break;
@@ -416,11 +416,11 @@ namespace CSVTool
             int number = 0;
             for (int i = 0; i < letter.Length; i++)
             {
-                number = number + Convert.ToInt32(letter[i]) - 65; // игнорируем  y = 65
                 if (i > 0)
                 {
-                    number = number + (26 % i); // добавляем длн первых букв
+                    number = (number + 1) * 26; // добавляем длн первых букв
                 }
+                number = number + Convert.ToInt32(letter[i]) - 65; // игнорируем  y = 65
             }
 
             string line = Regex.Match(Adress, "[0-9]+").Value;
@@ -502,7 +502,11 @@ namespace CSVTool
                     string letter = "A";
                     string number = "1";
 
-                    letter = Convert.ToChar((int)(coordinate.x + 65)).ToString();
+                    letter = string.Empty;
+                    for (int x = (int)coordinate.x; x >= 0; x = x / 26 - 1)
+                    {
+                        letter = Convert.ToChar(x % 26 + 65) + letter;
+                    }
                     number = (coordinate.y + 1).ToString();
                     Adress = letter + number;
                     return letter + number;

@@ -149,6 +149,7 @@ public class MissionManager : MonoBehaviour
         var m_ais = GameController.Instance.player.Cars;
         for (int carsIndex = 0; carsIndex < botPoints.childCount; carsIndex++)
         {
+            if (m_ais[carsIndex] == null) continue;
             m_ais[carsIndex].transform.position = botPoints.GetChild(carsIndex).position;
             m_ais[carsIndex].transform.rotation = botPoints.GetChild(carsIndex).rotation;
 
@@ -479,6 +480,7 @@ public class MissionManager : MonoBehaviour
         }
 
 		GameController.Instance.gameMenu.InGameTimer.StopTimerForced();
+		GameController.Instance.gameMenu.SingleRideTimer.StopTimerForced();
         
 
         taskController.ActiveAllCheckpoints();

@@ -50,7 +50,7 @@ public class BoxSpawner : MonoBehaviour, ILimitedObject
 				for (int z = 0; z < limits.z; z++)
 				{
 
-					if (countMax != -1 && destCount < countMax)
+					if (temp != -1 && destCount < temp)
 					{
 						destCount++; 
 
