@@ -92,11 +92,7 @@ namespace UnityEngine
             .FirstOrDefault(c => ((Camera)c).enabled && ((Camera)c).gameObject.activeInHierarchy && ((Camera)c).CompareTag("MainCamera"));
     }
 
-    public class TextAsset : Object
-    {
-        public string text { get; }
-        public TextAsset(string text) { this.text = text; }
-    }
+    public class TextAsset : Object { }
 
     public class SerializeField : Attribute { }
     public class HideInInspector : Attribute { }

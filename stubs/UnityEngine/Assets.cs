@@ -101,7 +101,6 @@ namespace UnityEngine
 
     public class Renderer : Component
     {
-        public bool enabled = true;
         public Material sharedMaterial;
         internal virtual Mesh RenderedMesh => GetComponent<MeshFilter>()?.sharedMesh;
 
@@ -111,16 +110,11 @@ namespace UnityEngine
 
     public class MeshRenderer : Renderer { }
 
-    public class SkinnedMeshRenderer : Renderer
-    {
-        public Mesh sharedMesh;
-        internal override Mesh RenderedMesh => sharedMesh;
-    }
+    public class SkinnedMeshRenderer : Renderer { }
 
     public struct TreeInstance
     {
         public Vector3 position;
-        public int prototypeIndex;
     }
 
     public class TerrainData : Object

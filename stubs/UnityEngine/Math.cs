@@ -55,7 +55,6 @@ namespace UnityEngine
     public struct Vector4
     {
         public float x, y, z, w;
-        public Vector4(float x, float y, float z, float w) { this.x = x; this.y = y; this.z = z; this.w = w; }
     }
 
     public struct Quaternion
@@ -114,8 +113,6 @@ namespace UnityEngine
 
         static float Wrap(float a) => a < 0 ? a + 360f : a;
 
-        public static Quaternion LookRotation(Vector3 forward) => LookRotation(forward, Vector3.up);
-
         public static Quaternion LookRotation(Vector3 forward, Vector3 upwards)
         {
             var f = forward.normalized;
@@ -149,8 +146,6 @@ namespace UnityEngine
             }
             return q;
         }
-
-        public override string ToString() => string.Format("({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
     }
 
     public struct Matrix4x4
@@ -158,8 +153,6 @@ namespace UnityEngine
         float[] m; // row-major 4x4
 
         float this[int r, int c] => m == null ? (r == c ? 1f : 0f) : m[r * 4 + c];
-
-        public static Matrix4x4 identity => new Matrix4x4();
 
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
@@ -206,8 +199,6 @@ namespace UnityEngine
 
         public bool Intersects(Bounds b) =>
             min.x <= b.max.x && max.x >= b.min.x && min.y <= b.max.y && max.y >= b.min.y && min.z <= b.max.z && max.z >= b.min.z;
-
-        public override string ToString() => string.Format("Center: {0}, Extents: {1}", center, extents);
     }
 
     public struct Ray
@@ -223,7 +214,6 @@ namespace UnityEngine
         public float r, g, b, a;
         public Color(float r, float g, float b, float a = 1f) { this.r = r; this.g = g; this.b = b; this.a = a; }
         public static Color white => new Color(1, 1, 1, 1);
-        public override string ToString() => string.Format("RGBA({0:F3}, {1:F3}, {2:F3}, {3:F3})", r, g, b, a);
     }
 
     public static class Mathf
@@ -231,7 +221,6 @@ namespace UnityEngine
         public const float Deg2Rad = (float)(Math.PI / 180.0);
         public const float Rad2Deg = (float)(180.0 / Math.PI);
         public static int Max(int a, int b) => Math.Max(a, b);
-        public static float Max(float a, float b) => Math.Max(a, b);
         public static float Abs(float f) => Math.Abs(f);
         public static int RoundToInt(float f) => (int)Math.Round(f);
     }
@@ -241,7 +230,5 @@ namespace UnityEngine
         static readonly System.Random rng = new System.Random();
         /** max exclusive */
         public static int Range(int min, int max) => max <= min ? min : rng.Next(min, max);
-        /** max inclusive */
-        public static float Range(float min, float max) => min + (float)rng.NextDouble() * (max - min);
     }
 }

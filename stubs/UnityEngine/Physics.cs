@@ -38,9 +38,8 @@ namespace UnityEngine
 
     public class SphereCollider : Collider
     {
-        public Vector3 center = Vector3.zero;
         public float radius = 0.5f;
-        internal override Bounds LocalBox => new Bounds(center, Vector3.one * (radius * 2));
+        internal override Bounds LocalBox => new Bounds(Vector3.zero, Vector3.one * (radius * 2));
     }
 
     public class MeshCollider : Collider
@@ -67,23 +66,19 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
-        public Vector3 normal;
         public float distance;
         public Collider collider;
-        public Transform transform => collider?.transform;
     }
 
     public struct ContactPoint
     {
         public Vector3 point;
         public Vector3 normal;
-        public Collider thisCollider;
         public Collider otherCollider;
     }
 
     public class Collision
     {
-        public Collider collider;
         public ContactPoint[] contacts;
     }
 
@@ -129,23 +124,17 @@ namespace UnityEngine
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
                 var box = c.bounds;
                 float near = float.NegativeInfinity, far = float.PositiveInfinity;
-                var normal = Vector3.zero;
                 bool miss = false;
                 for (int i = 0; i < 3 && !miss; i++)
                 {
                     float o = ray.origin[i], d = ray.direction[i], lo = box.min[i], hi = box.max[i];
                     if (Math.Abs(d) < 1e-8f) { miss = o < lo || o > hi; continue; }
                     float t1 = (lo - o) / d, t2 = (hi - o) / d;
-                    if (Math.Min(t1, t2) > near)
-                    {
-                        near = Math.Min(t1, t2);
-                        normal = Vector3.zero;
-                        normal[i] = d > 0 ? -1 : 1;
-                    }
+                    if (Math.Min(t1, t2) > near) near = Math.Min(t1, t2);
                     far = Math.Min(far, Math.Max(t1, t2));
                 }
                 if (miss || near > far || near < 0 || near > maxDistance || near >= hitInfo.distance) continue;
-                hitInfo = new RaycastHit { point = ray.GetPoint(near), normal = normal, distance = near, collider = c };
+                hitInfo = new RaycastHit { point = ray.GetPoint(near), distance = near, collider = c };
             }
             return hitInfo.collider != null;
         }
@@ -161,12 +150,10 @@ namespace UnityEngine
 
         static Collision CollisionFor(Collider self, Collider other) => new Collision
         {
-            collider = other,
             contacts = new[] { new ContactPoint
             {
                 point = other.bounds.ClosestPoint(self.bounds.center),
                 normal = (self.bounds.center - other.bounds.center).normalized,
-                thisCollider = self,
                 otherCollider = other
             } }
         };

@@ -55,7 +55,7 @@ namespace UnityEngine.UI
         public bool interactable = true;
         public Graphic targetGraphic;
         public ColorBlock colors = new ColorBlock { normalColor = Color.white, disabledColor = new Color(0.78f, 0.78f, 0.78f, 0.5f) };
-        public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
+        public Image image => targetGraphic as Image;
     }
 
     public class Button : Selectable
