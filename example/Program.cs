@@ -64,13 +64,16 @@ public static class ExampleGame
                 if (Enum.TryParse(arg, true, out KeyCode key)) Host.PressKey(key);
                 else error = "no key " + arg;
                 break;
+            case "background":
+                Host.Background();
+                break;
             case "show":
                 return Screen(true);
             case "quit":
                 Application.Quit();
                 return "bye\n";
             default:
-                error = "unknown command " + words[0] + " (click, wait, move, key, show, quit)";
+                error = "unknown command " + words[0] + " (click, wait, move, key, background, show, quit)";
                 break;
         }
         return (error == null ? "" : "can't: " + error + "\n") + Screen(false);

@@ -220,5 +220,10 @@ public class MenuTests
         Assert.Equal(4, PlayerData.Instance.highestLevelCareer);
         Assert.True(PlayerData.Instance.Cars[CarType.Rover].bouth);
         Assert.Equal(2, PlayerData.Instance.Cars[CarType.Rover].UpgradeLevels[Upgrade.Tires]);
+
+        PlayerData.AddGold(5);
+        Do("background");
+        Restart();
+        Assert.Equal("1055", Text("Canvas/TopMenu/Gold"));
     }
 }

@@ -68,11 +68,11 @@ namespace UnityEngine
             return any;
         }
 
-        static void Broadcast(string name)
+        internal static void Broadcast(string name, object arg = null)
         {
             foreach (var b in Behaviours(false))
                 if (b.live && b.started && b is MonoBehaviour)
-                    Call(b, name);
+                    Call(b, name, arg);
         }
         #endregion
 
@@ -391,6 +391,15 @@ namespace UnityEngine
         {
             Input.held.Add(key);
             Engine.Frame();
+        }
+
+        /** The player leaves the game and comes back, as a phone tells it: focus and pause go, then come back. */
+        public static void Background()
+        {
+            Engine.Broadcast("OnApplicationFocus", false);
+            Engine.Broadcast("OnApplicationPause", true);
+            Engine.Broadcast("OnApplicationPause", false);
+            Engine.Broadcast("OnApplicationFocus", true);
         }
 
         public static bool QuitRequested => Engine.quit;
