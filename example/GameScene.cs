@@ -84,7 +84,7 @@ public static partial class Scenes
         controller.taskController = missionManager.taskController = controllerGO.AddComponent<TaskController>();
         var race = controller.raceController = controllerGO.AddComponent<RaceController>();
         race.races = Enumerable.Range(0, PlayerData.Instance.maxCountLevels).Select(i => new Race { trackId = i % missions.Length, lapCount = 2 }).ToArray();
-        race.LapTimes = new[] { 60, 60 };
+        race.LapTimes = new[] { 60, 75 };
         race.MaxCountBots = 3;
         controller.player = player;
         controller.carCamera = carCamera;
@@ -101,7 +101,7 @@ public static partial class Scenes
         track.Track = Child(track, "Track", false);
         track.Checkpoints = Child(track, "Checkpoints", false);
         for (int i = 0; i < DefaultCars().cars.Count; i++)
-            At(Child(track.BotStartPoints.transform, "Start" + (i + 1), false), -6 + 4 * (i % 4), 0, 12 + 6 * (i / 4));
+            At(Child(track.BotStartPoints.transform, "Start" + (i + 1), false), -6 + 4 * (i % 4), 2, 12 + 6 * (i / 4));
         for (int i = 0; i < Gates.Length; i++)
         {
             var gate = At(Child(track.Checkpoints.transform, "Gate" + i, false), Gates[i].x, Gates[i].y, Gates[i].z);

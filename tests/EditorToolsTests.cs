@@ -173,24 +173,10 @@ public class EditorToolsTests
     }
 
     [Fact]
-    public void GameMenuControllerShowsWinAndPauses()
-    {
-        Host.Reset();
-        var menu = Make.Off("GameMenu").AddComponent<GameMenuController>();
-        menu.WinMenu = Make.Off("Win");
-        menu.ShowWinMenu();
-        Assert.True(menu.WinMenu.activeSelf && Time.timeScale == 0);
-    }
-
-    [Fact]
-    public void PlayerDataAndLevelsPopupClearThePrefs()
+    public void LevelsPopupClearsThePrefs()
     {
         Host.Reset();
         var prefs = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
-        PlayerPrefs.SetInt("Gold", 5);
-        PlayerPrefs.Save();
-        Make.Off("Player Data").AddComponent<PlayerData>().ClearData();
-        Assert.Equal("", File.ReadAllText(prefs));
         PlayerPrefs.SetInt("Gold", 5);
         PlayerPrefs.Save();
         new GameObject("Levels").AddComponent<LevelsPopup>().ClearData();

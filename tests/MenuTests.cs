@@ -101,6 +101,8 @@ public class MenuTests
         Assert.False(Host.Find(GoButton + "/Lock").activeSelf);
         Do("click " + GoButton);
         Assert.True(Host.Find("Loading/Back").activeSelf);
+        Restart();
+        Assert.True(PlayerData.Instance.Cars[CarType.Rover].bouth);
     }
 
     [Fact]

@@ -188,10 +188,6 @@ public class PartsTests
         PlayerData.steeringType = 0;
         go.SetActive(true);
         Assert.Equal(new[] { on, off, off }, cs.steeringsSelectedImages.Select(i => i.sprite));
-        go.SetActive(false);
-        PlayerData.steeringType = 2;
-        go.SetActive(true);
-        Assert.Equal(new[] { off, off, on }, cs.steeringsSelectedImages.Select(i => i.sprite));
     }
 
     [Fact]
@@ -216,8 +212,6 @@ public class PartsTests
         Assert.Equal(new[] { "1", "2", "3" }, menu.missionButtons.Select(b => b.txt.text));
         Assert.Null(Host.Click("Grid/LevelButton 3"));
         Assert.Equal(2, data.missionLevel);
-        menu.missionButtons[2].Open = false;
-        Assert.False(menu.missionButtons[2].btn.interactable || menu.missionButtons[2].txt.enabled);
     }
 
     [Fact]

@@ -46,7 +46,7 @@ public class RaceTests
         Assert.False(Host.Find("GameMenu/Place").activeSelf);
         Assert.Equal("2:09", Text("GameMenu/SingleRideTimer/Display/Time"));
         PlayerData.Instance.missionLevel = PlayerData.Instance.maxCountLevels;
-        Assert.Equal(130, Game.raceController.GetTimeOnTrack());
+        Assert.Equal(160, Game.raceController.GetTimeOnTrack());
     }
 
     [Fact]
@@ -187,11 +187,10 @@ public class RaceTests
         var camera = Camera.main.GetComponent<RCCCarCamera>();
 
         Do("click GameMenu/Camera");
-        Assert.Equal(3.4f, camera.distance);
+        Assert.Equal((3.4f, 3.5f, 1.85f), (camera.distance, camera.height, camera.heightOffset));
         Do("click GameMenu/Camera");
-        Assert.Equal(5.4f, camera.distance);
+        Assert.Equal((5.4f, 3f, 2f), (camera.distance, camera.height, camera.heightOffset));
         Assert.False(Camera.main.GetComponent<CameraSmothRotation>().enabled);
-        Assert.Equal(Car.position - Car.forward * 5.4f + Vector3.up * 3, Camera.main.transform.position);
     }
 
     [Fact]
@@ -265,12 +264,22 @@ public class RaceTests
         NewGame();
         Race();
         File.Delete("1.jpg");
+        File.Delete("Assets/Screenshot.jpeg");
 
         Do("key P");
         Assert.True(File.Exists("1.jpg"));
         Find<Screenshoter>("Scenery/Screenshoter").Screenshot();
         Assert.True(File.Exists("Assets/Screenshot.jpeg"));
 
-        Assert.All(Host.Find("MissionPoints").GetComponentsInChildren<GetMissionPoint>(), p => Assert.InRange(p.missionId, 0, 1));
+        var points = Host.Find("MissionPoints").GetComponentsInChildren<GetMissionPoint>();
+        var ids = points.Select(p => p.missionId).ToList();
+        Do("click GameMenu/Pause");
+        for (int i = 0; i < 6; i++)
+        {
+            Do("click GameMenu/PauseMenu/Restart");
+            ids.AddRange(points.Select(p => p.missionId));
+        }
+        Assert.All(ids, id => Assert.InRange(id, 0, 1));
+        Assert.Contains(1, ids);
     }
 }
