@@ -264,7 +264,7 @@ public class RaceTests
         NewGame();
         Race();
         File.Delete("1.jpg");
-        File.Delete("Assets/Screenshot.jpeg");
+        if (File.Exists("Assets/Screenshot.jpeg")) File.Delete("Assets/Screenshot.jpeg");
 
         Do("key P");
         Assert.True(File.Exists("1.jpg"));
