@@ -92,11 +92,12 @@ public class MenuTests
     {
         NewGame();
         ToGarage();
+        PlayerData.AddGold(400 - PlayerData.Gold);
         Do("click Canvas/Garage/Back/Next");
 
         Do("click " + GoButton);
 
-        Assert.Equal("1100", Text("Canvas/TopMenu/Gold"));
+        Assert.Equal("0", Text("Canvas/TopMenu/Gold"));
         Assert.True(PlayerData.Instance.Cars[CarType.Rover].bouth);
         Assert.False(Host.Find(GoButton + "/Lock").activeSelf);
         Do("click " + GoButton);

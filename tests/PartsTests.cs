@@ -112,6 +112,8 @@ public class PartsTests
         Host.Wait(1.1f);
         Assert.False(timer.TimerGO.activeSelf);
         Assert.Equal(1, ended);
+        timer.StartTimer(1, false);
+        Assert.True(timer.TimerGO.activeSelf);
     }
 
     [Fact]
@@ -314,5 +316,8 @@ public class PartsTests
         limiter.ClearSpawn();
         Host.Frame();
         Assert.Equal(0, t.childCount);
+        spawner.countMax = -1;
+        limiter.Spawn();
+        Assert.Equal(8, t.childCount);
     }
 }

@@ -25,6 +25,9 @@ static class Play
         ExampleGame.Start();
     }
 
+    /** What the scripts printed on the last command. */
+    public static string Printed;
+
     /** Runs a player's command: it must be one the game can do, and no script may throw on it. */
     public static string Do(string command)
     {
@@ -40,6 +43,7 @@ static class Play
         {
             Console.SetOut(console);
             console.Write(log);
+            Printed = log.ToString();
         }
         Assert.DoesNotContain("can't", screen);
         Assert.DoesNotContain("[exception]", log.ToString());

@@ -1,5 +1,6 @@
 using System.IO;
 using System.Linq;
+using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
@@ -60,6 +61,7 @@ public class RaceTests
         Assert.Equal(0, Game.raceController.getPoints[0]);
         Do("move Player/Jeep 0 0 100");
         Assert.Equal(1, Game.raceController.getPoints[0]);
+        Assert.Contains(Game.raceController.times.Cast<int>(), t => t >= 5);
         Do("wait 0.5");
         Assert.Equal("PLACE: 1/4", Text("GameMenu/Place"));
 
@@ -118,8 +120,12 @@ public class RaceTests
         Do("click " + GoButton);
         Do("wait 0.1");
         Game.raceController.LapTimes[0] = 1;
+        Do("click GameMenu/Pause");
+        Do("click GameMenu/PauseMenu/Restart");
+        Do("click GameMenu/PauseMenu/Resume");
         Do("wait 16");
         Assert.True(Host.Find("GameMenu/LoseMenu").activeSelf);
+        Assert.Single(Regex.Matches(Printed, "interstitial"));
     }
 
     [Fact]
@@ -206,7 +212,11 @@ public class RaceTests
         Assert.All(Game.player.Cars.Where(c => c != null), c => Assert.True(c.RCC.steeringWheelControl && !c.RCC.useAccelerometerForSteer));
         Do("click GameMenu/PauseMenu/Steering/Accelerometer");
         Assert.Equal(0, PlayerData.steeringType);
-        Assert.True(Game.player.playerRCC.useAccelerometerForSteer);
+        Assert.True(Game.player.playerRCC.useAccelerometerForSteer && !Game.player.playerRCC.steeringWheelControl);
+        Do("quit");
+        PlayerData.steeringType = 2;
+        Restart();
+        Assert.Equal(0, PlayerData.steeringType);
     }
 
     [Fact]

@@ -51,6 +51,7 @@ public class Timer : MonoBehaviour
             startTime--;
         }
         TimerGO.SetActive(false);
+        timerCoroutine = null;
 
         TimeEnd();
     }

@@ -64,6 +64,7 @@ namespace UnityEngine
             : new Dictionary<string, string>());
 
         public static void SetInt(string key, int value) => Values[key] = value.ToString();
+        public static int GetInt(string key, int defaultValue) => Values.TryGetValue(key, out var value) && int.TryParse(value, out var number) ? number : defaultValue;
 
         public static void DeleteAll()
         {

@@ -150,6 +150,9 @@ public class TestDirttrigger : MonoBehaviour
 
         mesh = new Mesh();
         mesh.CombineMeshes(combine.ToArray());
+        foreach (var part in combine)
+            Destroy(part.mesh);
+        Destroy(mf.sharedMesh);
 
         mf.sharedMesh = mesh;
         mc.sharedMesh = mesh;

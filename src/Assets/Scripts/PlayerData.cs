@@ -150,7 +150,7 @@ public class PlayerData : MonoBehaviour
 
     public static bool HaveGold(int neededGold)
     {
-        return (Gold - neededGold) > 0;
+        return (Gold - neededGold) >= 0;
     }
 
     public static void AddGold(int Added)
@@ -162,6 +162,7 @@ public class PlayerData : MonoBehaviour
     public void LoadData()
     {
         InitStartCarParameters();
+        steeringType = PlayerPrefs.GetInt("SteeringType", steeringType);
 
         /**
          * here save load check
@@ -201,6 +202,7 @@ public class PlayerData : MonoBehaviour
     public void SaveData()
     {
         PlayerPrefs.SetInt("Gold", gold);
+        PlayerPrefs.SetInt("SteeringType", steeringType);
         PlayerPrefs.Save();
         SaveToBinaryFile();
     }

@@ -150,6 +150,7 @@ public class RaceController : MonoBehaviour
 
     public void SetTimeAtPoint(int racerId, int checkpointId)
     {
+        timer = (int)Time.time;
         if (times != null)
             times[racerId, checkpointId] = timer;
     }

@@ -109,7 +109,7 @@ namespace CSVTool
         {
             List<Cell> Datas = new List<Cell>();
 
-            StartCell = FindFirst(StartCell.Value);
+            StartCell = this[StartCell.coordinate];
 
             for (Cell cell = GetDownCell(StartCell); cell != null; cell = GetDownCell(cell))
             {
@@ -299,8 +299,8 @@ namespace CSVTool
                     result = Intersection(CellRows, CellLines[0]);
                 }
             }
-
-            Debug.LogError("Dublication Data, Please ...");
+            else
+                Debug.LogError("Dublication Data, Please ...");
 
             return result;
         }

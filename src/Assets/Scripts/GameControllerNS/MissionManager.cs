@@ -383,15 +383,11 @@ public class MissionManager : MonoBehaviour
     void ActivatePlayer()
     {
         isCrachCarsText = false;
-        GameController.Instance.gameMenu.InGameTimer.TimeEnd += () => 
-        {
-            LoseMission();
-        };
+        GameController.Instance.gameMenu.InGameTimer.TimeEnd -= LoseMission;
+        GameController.Instance.gameMenu.InGameTimer.TimeEnd += LoseMission;
 
-        GameController.Instance.gameMenu.SingleRideTimer.TimeEnd += () =>
-        {
-            LoseMission();
-        };
+        GameController.Instance.gameMenu.SingleRideTimer.TimeEnd -= LoseMission;
+        GameController.Instance.gameMenu.SingleRideTimer.TimeEnd += LoseMission;
 
 
         if (thisMission.isNeedTimer)
@@ -437,10 +433,10 @@ public class MissionManager : MonoBehaviour
         if (playerWithRedColorPosition >= 1 && playerWithRedColorPosition<=3)
         {
             PlayerData.Instance.missionLevel++;
-            reward += rewardStep * PlayerData.Instance.missionLevel - (playerWithRedColorPosition - 1) * 10;
-            PlayerData.AddGold(reward);
+            int levelReward = reward + rewardStep * PlayerData.Instance.missionLevel - (playerWithRedColorPosition - 1) * 10;
+            PlayerData.AddGold(levelReward);
 
-            GameController.Instance.gameMenu.SetRewardText(reward);
+            GameController.Instance.gameMenu.SetRewardText(levelReward);
 
             CleanMission(true);
             GameController.Instance.gameMenu.ShowWinMenu();
@@ -487,6 +483,7 @@ public class MissionManager : MonoBehaviour
 		DeactivateMissionObjects();
         taskController.Activate(false);
         firstType = MissionType.None;
+        missionIndex = 0;
         GameController.Instance.gameMenu.SetRestartButtonInMission(false);
 
     }

@@ -50,7 +50,7 @@ public class BoxSpawner : MonoBehaviour, ILimitedObject
 				for (int z = 0; z < limits.z; z++)
 				{
 
-					if (temp != -1 && destCount < temp)
+					if (temp == -1 || destCount < temp)
 					{
 						destCount++; 
 

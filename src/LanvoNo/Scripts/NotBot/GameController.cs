@@ -75,6 +75,7 @@ public class GameController : MonoBehaviour
         {
             PlayerData.steeringType = 0;
             UseAccelerometer(true);
+            UseSteeringWheel(false);
         }
         if (param == "Arrows") {
             PlayerData.steeringType = 2;
@@ -94,6 +95,7 @@ public class GameController : MonoBehaviour
         if (Id == 0)
         {
             UseAccelerometer(true);
+            UseSteeringWheel(false);
         }
         if (Id == 2)
         {
