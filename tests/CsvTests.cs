@@ -40,12 +40,8 @@ public class CsvTests
         Assert.Equal(new[] { "0", "400", "2.5" }, csv.GetRowsByName("Price")[0].Select(c => c.Value));
         Assert.Equal(new[] { "Car", "400", "1" }, csv.GetLinesByName("Rover")[0].Select(c => c.Value));
         Assert.Equal(new[] { 2, 1 }, csv.GetRowsByName("Car").Select(r => r.Count));
-        var console = System.Console.Out;
-        var log = new System.IO.StringWriter();
-        System.Console.SetOut(log);
-        Assert.Equal(new[] { "B2", "B3" }, csv.Intersections("Type", "Car").Select(c => c.adress));
-        System.Console.SetOut(console);
-        Assert.DoesNotContain("[error]", log.ToString());
+        var log = Play.Output(() => Assert.Equal(new[] { "B2", "B3" }, csv.Intersections("Type", "Car").Select(c => c.adress)));
+        Assert.DoesNotContain("[error]", log);
         Assert.Equal("C3", csv.IntersectionWhithRow(csv["C1"], csv["A3"]).adress);
         var sub = csv.GetSubTable("B2", "C3");
         Assert.Equal(4, sub.Grid.Count);

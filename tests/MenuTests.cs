@@ -175,20 +175,13 @@ public class MenuTests
     public void RateUsAndMoreGamesOpenTheStoreForTheBundle()
     {
         NewGame();
-        var output = new StringWriter();
-        var console = Console.Out;
-        Console.SetOut(output);
-        try
+        var output = Output(() =>
         {
             Do("click Canvas/ChooseGameMode/Back/Links/RateUs");
             Do("click Canvas/ChooseGameMode/Back/Links/MoreGames");
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
-        Assert.Contains("market://details?id=" + ExampleGame.Bundle, output.ToString());
-        Assert.Contains("market://search?q=pub:Sample+Publisher+One", output.ToString());
+        });
+        Assert.Contains("market://details?id=" + ExampleGame.Bundle, output);
+        Assert.Contains("market://search?q=pub:Sample+Publisher+One", output);
     }
 
     [Fact]

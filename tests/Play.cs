@@ -28,25 +28,31 @@ static class Play
     /** What the scripts printed on the last command. */
     public static string Printed;
 
-    /** Runs a player's command: it must be one the game can do, and no script may throw on it. */
-    public static string Do(string command)
+    /** Runs the action and returns what it printed; the console still shows it. */
+    public static string Output(Action action)
     {
         var console = Console.Out;
         var log = new StringWriter();
         Console.SetOut(log);
-        string screen;
         try
         {
-            screen = ExampleGame.Run(command);
+            action();
         }
         finally
         {
             Console.SetOut(console);
             console.Write(log);
-            Printed = log.ToString();
         }
+        return log.ToString();
+    }
+
+    /** Runs a player's command: it must be one the game can do, and no script may throw on it. */
+    public static string Do(string command)
+    {
+        string screen = null;
+        Printed = Output(() => screen = ExampleGame.Run(command));
         Assert.DoesNotContain("can't", screen);
-        Assert.DoesNotContain("[exception]", log.ToString());
+        Assert.DoesNotContain("[exception]", Printed);
         return screen;
     }
 
