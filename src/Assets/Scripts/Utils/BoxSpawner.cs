@@ -55,7 +55,7 @@ public class BoxSpawner : MonoBehaviour, ILimitedObject
 						destCount++; 
 
 
-						GameObject newGO = (GameObject)GameObject.Instantiate(prefab);  
+						GameObject newGO = GameObject.Instantiate(prefab);  
 
 						newGO.transform.parent = parentSpawn; 
 						newGO.name = string.Format("{0}[{1}:{2}:{3}]", prefab.name, x, y, z);  
@@ -169,7 +169,7 @@ public class BoxSpawner : MonoBehaviour, ILimitedObject
 			{
 				for (int z = 0; z < limits.z; z++)
 				{
-					GameObject newGO = (GameObject)GameObject.Instantiate(prefab);  
+					GameObject newGO = GameObject.Instantiate(prefab);  
 
 					newGO.transform.parent = parentSpawn; 
 					newGO.name = string.Format("{0}[{1}:{2}:{3}]", prefab.name, x, y, z); 

@@ -1,4 +1,3 @@
-using VALRABEX.Template;
 using UnityEngine;
 using UnityEngine.UI;
 
@@ -54,7 +53,7 @@ namespace VALRABEX.Template
                 return null;
             }
 
-            LevelButton levelButton = (LevelButton)Instantiate(buttonPrefab);
+            LevelButton levelButton = Instantiate(buttonPrefab);
             levelButton.transform.SetParent(grid.transform, false);
             levelButton.transform.SetSiblingIndex(levelIndex);
             levelButton.name = "LevelButton " + (levelIndex + 1);            
