@@ -28,12 +28,10 @@ public class Sounder : MonoBehaviour
     {
         get
         {
+            if (instance == null)
             {
-                if (instance == null)
-                {
-                    instance = FindObjectOfType<Sounder>();
-                    instance.Init();
-                }
+                instance = FindObjectOfType<Sounder>();
+                instance.Init();
             }
             return instance;
         }

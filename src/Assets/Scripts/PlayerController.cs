@@ -36,14 +36,13 @@ public class PlayerController : MonoBehaviour
         {
             var c = Cars[i];
             var carData = new CarData();
-            carData.bouth = (i == 0) ? true : false;
+            carData.bouth = i == 0;
             carData.price = carprice[i];
             carData.type = c.myType;
-            var StartCarParamters = new CarParamters();
-            carData.StartCarParamters = StartCarParamters;
+            carData.StartCarParamters = new CarParamters();
             carData.StartCarParamters.Engine = (int)c.RCC.engineTorque;
             carData.StartCarParamters.Brake = (int)c.RCC.brake;
-            carData.StartCarParamters.Tires = (int)(c.RCC.downForce);
+            carData.StartCarParamters.Tires = (int)c.RCC.downForce;
             PlayerData.Instance.DefaultCarParameters.cars.Add(carData);
         }
      }

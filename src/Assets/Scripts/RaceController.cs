@@ -105,9 +105,7 @@ public class RaceController : MonoBehaviour
                 aiControllers[i].GetComponent<RCCCarControllerV2>().engineTorque += 200 + raceId * 120;
             }
 
-            float par = raceId;
-            par *= 1;
-            aiControllers[i].GetComponent<RCCCarControllerV2>().steerHelper += par;
+            aiControllers[i].GetComponent<RCCCarControllerV2>().steerHelper += raceId;
         }
     }
     public void SetWaypointsCount(int count)

@@ -75,7 +75,7 @@ public class Garage : MonoBehaviour
 		GoButton.onClick.AddListener(car.bouth ? EnterGameButton : BuyButton);
 
 		GoButton.targetGraphic.enabled = car.bouth;
-		GoButton.interactable = car.bouth ? car.bouth : haveGold;
+		GoButton.interactable = car.bouth || haveGold;
 		lockImage.gameObject.SetActive(!car.bouth);
 
 		priceImage.color = haveGold ? pressedColor : disableColor;

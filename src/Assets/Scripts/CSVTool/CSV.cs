@@ -499,15 +499,12 @@ namespace CSVTool
             {
                 get
                 {
-                    string letter = "A";
-                    string number = "1";
-
-                    letter = string.Empty;
+                    string letter = string.Empty;
                     for (int x = (int)coordinate.x; x >= 0; x = x / 26 - 1)
                     {
                         letter = Convert.ToChar(x % 26 + 65) + letter;
                     }
-                    number = (coordinate.y + 1).ToString();
+                    string number = (coordinate.y + 1).ToString();
                     Adress = letter + number;
                     return letter + number;
                 }
