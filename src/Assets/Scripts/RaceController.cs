@@ -44,11 +44,11 @@ public class RaceController : MonoBehaviour
     {
         int trackId = races[PlayerData.Instance.missionLevel-1].trackId;
 
-        int loopingCount = races[PlayerData.Instance.missionLevel-1].lapCount;
+        int lapCount = races[PlayerData.Instance.missionLevel-1].lapCount;
 
-        Debug.LogFormat("Task id:= {0} lapcount:= {1}", trackId, loopingCount);
-        var circleTime = LapTimes[trackId];
-        return loopingCount * (circleTime + 5);
+        Debug.LogFormat("Task id:= {0} lapcount:= {1}", trackId, lapCount);
+        var lapTime = LapTimes[trackId];
+        return lapCount * (lapTime + 5);
     }
 
     public void Init()

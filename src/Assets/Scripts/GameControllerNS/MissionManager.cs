@@ -146,16 +146,16 @@ public class MissionManager : MonoBehaviour
         #region AI Update
         Transform botPoints = thisMultiMission.transform.FindChild("BotStartPoints");
 
-        var m_ais = GameController.Instance.player.Cars;
+        var cars = GameController.Instance.player.Cars;
         for (int carsIndex = 0; carsIndex < botPoints.childCount; carsIndex++)
         {
-            if (m_ais[carsIndex] == null) continue;
-            m_ais[carsIndex].transform.position = botPoints.GetChild(carsIndex).position;
-            m_ais[carsIndex].transform.rotation = botPoints.GetChild(carsIndex).rotation;
+            if (cars[carsIndex] == null) continue;
+            cars[carsIndex].transform.position = botPoints.GetChild(carsIndex).position;
+            cars[carsIndex].transform.rotation = botPoints.GetChild(carsIndex).rotation;
 
 
 
-            DropCar(TypeBounding.Renderer, m_ais[carsIndex].transform);
+            DropCar(TypeBounding.Renderer, cars[carsIndex].transform);
 
            
         }
@@ -231,7 +231,7 @@ public class MissionManager : MonoBehaviour
         var leftPoint = GetTerrainPoint(left);
         Vector3 result1 = new Vector3();
         Vector3 result2 = new Vector3();
-        var res = CalculateLineLineIntersection(forwardPoint, backPoint, rightPoint, leftPoint, out result1, out result2);
+        CalculateLineLineIntersection(forwardPoint, backPoint, rightPoint, leftPoint, out result1, out result2);
         Vector3 src;
         if (result1.y > result2.y)
         {
@@ -426,14 +426,12 @@ public class MissionManager : MonoBehaviour
             AppAdvisory.VSRATE.RateUsManager.ShowRateUsMessage();
         }
 
-        int playerWithRedColorPosition=0;
+        int playerPlace = GameController.Instance.raceController.CheckFinalPlace();
 
-        playerWithRedColorPosition = GameController.Instance.raceController.CheckFinalPlace();
-
-        if (playerWithRedColorPosition >= 1 && playerWithRedColorPosition<=3)
+        if (playerPlace >= 1 && playerPlace<=3)
         {
             PlayerData.Instance.missionLevel++;
-            int levelReward = reward + rewardStep * PlayerData.Instance.missionLevel - (playerWithRedColorPosition - 1) * 10;
+            int levelReward = reward + rewardStep * PlayerData.Instance.missionLevel - (playerPlace - 1) * 10;
             PlayerData.AddGold(levelReward);
 
             GameController.Instance.gameMenu.SetRewardText(levelReward);

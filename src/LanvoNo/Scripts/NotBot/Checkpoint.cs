@@ -10,7 +10,7 @@ public class Checkpoint : MonoBehaviour
 {
     public int checkpointIndex;
 	public bool[] visited;
-	int k;
+	int racerId;
     public float radiusMultiply = 1.2f;
 	// Use this for initialization
 	void Awake ()
@@ -37,10 +37,10 @@ public class Checkpoint : MonoBehaviour
 					GameController.Instance.raceController.SetGetPoint (0, checkpointIndex);
 				}
 			} else if (other.CompareTag("Enemy")) {
-				k = other.GetComponentInParent<RacerId>().id;
-				if (k<visited.Length && !visited [k] && GameController.Instance.raceController.lastCheckpoints [k] + 1 == checkpointIndex) {
-					visited [k] = true;
-					GameController.Instance.raceController.SetGetPoint (k, checkpointIndex);
+				racerId = other.GetComponentInParent<RacerId>().id;
+				if (racerId<visited.Length && !visited [racerId] && GameController.Instance.raceController.lastCheckpoints [racerId] + 1 == checkpointIndex) {
+					visited [racerId] = true;
+					GameController.Instance.raceController.SetGetPoint (racerId, checkpointIndex);
 				}
 			}
 		}
