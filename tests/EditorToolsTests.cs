@@ -5,7 +5,7 @@ using UnityEngine.UI;
 using Xunit;
 using Object = UnityEngine.Object;
 
-/** Job 28: the context-menu tools, each run on the objects it edits. */
+/** The context-menu tools, each run on the objects it edits. */
 public class EditorToolsTests
 {
     [Fact]

@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/** The menu scene's jobs, played through the example. */
+/** The menu scene, played through the example. */
 public class MenuTests
 {
     [Fact]

@@ -37,7 +37,7 @@ static class Make
     public static bool[] Active(params Component[] cs) => cs.Select(c => c.gameObject.activeSelf).ToArray();
 }
 
-/** Job 26 and job 27: parts for other code, through a short use each. */
+/** Parts for other code, through a short use each. */
 public class PartsTests
 {
     class Receiver : MonoBehaviour

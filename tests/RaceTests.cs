@@ -6,7 +6,7 @@ using UnityEngine.UI;
 using Xunit;
 using static Play;
 
-/** The game scene's jobs, played through the example. */
+/** The game scene, played through the example. */
 public class RaceTests
 {
     static Transform Car => Game.player.currentPlayerCarTransform;
