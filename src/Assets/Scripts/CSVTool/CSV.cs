@@ -124,14 +124,10 @@ namespace CSVTool
         
         private Cell GetDownCell(Cell cell)
         {
-            Cell result = null;
-
             Vector2 coordinate = cell.coordinate;
             coordinate.y = coordinate.y + 1;
 
-            result = this[coordinate];
-
-            return result;
+            return this[coordinate];
         }
 
         public List<List<Cell>> GetLinesByName(string NameOfLine, bool FindToEnd = true)
@@ -167,14 +163,10 @@ namespace CSVTool
         
         public Cell GetCellRight(Cell cell)
         {
-            Cell result = null;
-
             Vector2 coordinate = cell.coordinate;
             coordinate.x = coordinate.x + 1;
 
-            result = this[coordinate];
-
-            return result;
+            return this[coordinate];
         }
 
 
@@ -409,8 +401,6 @@ namespace CSVTool
         /// </summary>
         private Vector2 AdressToCordinate(string Adress)
         {
-            Vector2 cordinate = new Vector2();
-
             string letter = Regex.Match(Adress, "[A-Z]+").Value;
 
             int number = 0;
@@ -427,9 +417,7 @@ namespace CSVTool
             // перевод в int с учетом того, что 0-й индекс - 1
             int y = int.Parse(line) - 1;
 
-            cordinate = new Vector2(number, y);
-
-            return cordinate;
+            return new Vector2(number, y);
         }
 
         /** Создат таблицу из существующей*/
