@@ -185,7 +185,7 @@ public class MenuTests
     }
 
     [Fact]
-    public void DebugCheatsGiveGoldAndClearThePrefs()
+    public void DebugCheatsGiveGoldAndClearThePrefsAndTheSave()
     {
         NewGame();
 
@@ -196,6 +196,9 @@ public class MenuTests
         Assert.Contains("Gold=2500", File.ReadAllText(prefs));
         Do("click Canvas/ChooseGameMode/Back/Cheats/ClearAllData");
         Assert.Equal("", File.ReadAllText(prefs));
+        Do("quit");
+        Restart();
+        Assert.Equal("1500", Text("Canvas/TopMenu/Gold"));
     }
 
     [Fact]

@@ -248,6 +248,8 @@ public class PlayerData : MonoBehaviour
     public void ClearData()
     {
         PlayerPrefs.DeleteAll();
+        File.Delete(Application.persistentDataPath + savePath);
+        LoadDefault();
     }
     #endregion
 
