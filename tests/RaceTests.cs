@@ -32,9 +32,11 @@ public class RaceTests
         Assert.Equal(0, Car.position.y, 3);
         Assert.Equal("3", Text("GameMenu/StartTimer"));
         Assert.True(Game.player.playerRigidbody.isKinematic);
+        Assert.False(rcc.engineRunning);
         Do("wait 3");
         Assert.Equal("START", Text("GameMenu/StartTimer"));
         Assert.False(Game.player.playerRigidbody.isKinematic);
+        Assert.True(rcc.engineRunning);
     }
 
     [Fact]

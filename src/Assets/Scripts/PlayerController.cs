@@ -133,7 +133,7 @@ public class PlayerController : MonoBehaviour
     {
         playerRigidbody.isKinematic = !isActive;
 
-		if (!playerRCC.engineRunning)
+		if (playerRCC.engineRunning != isActive)
         {
             playerRCC.KillOrStartEngine();
         }
