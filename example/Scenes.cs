@@ -186,7 +186,9 @@ public static partial class Scenes
         var previous = Button(Back(garageGO), "Previous", () => garage.Swipe(-1));
         var next = Button(Back(garageGO), "Next", () => garage.Swipe(1));
         garage.GoButton = Button(Back(garageGO), "GoButton", null);
-        Label(Child(garage.GoButton, "Lock").AddComponent<Image>(), "Price");
+        var goLock = Child(garage.GoButton, "Lock").AddComponent<Image>();
+        Child(goLock, "Coin").AddComponent<Image>();
+        Label(goLock, "Price");
         garage.GarageUIObjects = new List<GameObject> { previous.gameObject, next.gameObject, garage.GoButton.gameObject };
         var upgrades = Child(Back(garageGO), "Upgrades");
         upgrades.SetActive(false);

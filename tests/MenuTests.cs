@@ -79,6 +79,7 @@ public class MenuTests
         Do("click Canvas/Garage/Back/Previous");
         Assert.Equal(CarType.Dodje, PlayerData.Instance.CurrentSelectedCarType);
         Assert.Equal("3400", Text(GoButton + "/Lock/Price"));
+        Assert.Equal(Find<Button>(GoButton).colors.disabledColor, Find<Image>(GoButton + "/Lock/Coin").color);
         Assert.EndsWith("not interactable", Host.Click(GoButton));
         Do("click Canvas/Garage/Back/Next");
         Assert.Equal(CarType.Jeep, PlayerData.Instance.CurrentSelectedCarType);

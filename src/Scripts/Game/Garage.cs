@@ -60,7 +60,7 @@ public class Garage : MonoBehaviour
 		UnityEngine.Events.UnityAction BuyButton = MenuController.Instance.OnBuyButtonClick;
 		
 		Image lockImage = GoButton.transform.GetChild(0).GetComponent<Image>();
-		Image priceImage = GoButton.transform.GetChild(0).GetComponentInChildren<Image>(true);
+		Image priceImage = GoButton.transform.GetChild(0).GetComponentsInChildren<Image>(true)[1];
 		Text priceText = GoButton.transform.GetChild(0).GetComponentInChildren<Text>(true);
 
 		bool haveGold = PlayerData.HaveGold(car.price);
