@@ -87,6 +87,10 @@ public class PartsTests
         s.Play("beep");
         Host.Wait(0.2f);
         Assert.False(s.IsPlaying("beep"));
+        foreach (var a in src) s.Play("beep");
+        s.PlayLoop("hum");
+        Host.Wait(0.2f);
+        Assert.True(s.IsPlaying("hum"));
         Assert.Throws<KeyNotFoundException>(() => s.Play("none"));
     }
 

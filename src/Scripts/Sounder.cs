@@ -156,6 +156,7 @@ public class Sounder : MonoBehaviour
         }
         AudioSource sr = sources[Random.Range(0, SourcesCount)];
         sr.clip = clip;
+        sr.loop = true;
         sr.volume = 1f;
         sr.Play();
     }
