@@ -44,6 +44,7 @@ public class CsvTests
         Assert.DoesNotContain("[error]", log);
         Assert.Equal("C3", csv.IntersectionWhithRow(csv["C1"], csv["A3"]).adress);
         var sub = csv.GetSubTable("B2", "C3");
+        Assert.True(sub != null);
         Assert.Equal(4, sub.Grid.Count);
         Assert.Equal("400", sub["C3"].Value);
         Assert.Null(sub.FindFirst("Jeep"));

@@ -14,7 +14,8 @@ namespace UnityEngine
 
         public virtual string name { get { return objectName; } set { objectName = value; } }
 
-        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
+        /** A component made with new, on no object, is null as well. */
+        static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed || o is Component c && c.go == null;
 
         public static bool operator ==(Object a, Object b)
         {

@@ -432,7 +432,7 @@ namespace CSVTool
         /** Создат таблицу из существующей*/
         public CSV GetSubTable(Vector2 start, Vector2 end)
         {
-            CSV csvSubTable = new CSV();
+            CSV csvSubTable = gameObject.AddComponent<CSV>();
             csvSubTable.Rows = new Dictionary<int, List<Cell>>();
             csvSubTable.Lines = new Dictionary<int, List<Cell>>();
             Debug.LogFormat("{0}:{1}", start, end);
