@@ -33,7 +33,7 @@ public class EditorToolsTests
     }
 
     [Fact]
-    public void CheckPointInstallerPutsTheGateOnTheTerrain()
+    public void CheckPointInstallerPutsTheGateOnTheTerrainOrLeavesItWhereItWas()
     {
         Host.Reset();
         var ground = new GameObject("Ground");
@@ -43,6 +43,9 @@ public class EditorToolsTests
         gate.transform.position = new Vector3(3, 40, 4);
         gate.Set();
         Assert.True(gate.transform.position == new Vector3(3, 0.5f, 4));
+        gate.transform.position = new Vector3(300, 40, 4);
+        gate.Set();
+        Assert.True(gate.transform.position == new Vector3(300, 40, 4));
     }
 
     [Fact]

@@ -7,6 +7,7 @@ public class CheckPointInstaller : MonoBehaviour
 	[ContextMenu("Set")]
 	public void Set()
 	{
+        Vector3 position = transform.position;
         Up();
 
         Ray ray = new Ray(transform.position, Vector3.down);
@@ -18,6 +19,10 @@ public class CheckPointInstaller : MonoBehaviour
         if (raycastHit.collider != null && raycastHit.collider.gameObject.CompareTag("Terrain"))
         {
             transform.position = raycastHit.point;
+        }
+        else
+        {
+            transform.position = position;
         }
 	}
 
