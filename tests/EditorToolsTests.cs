@@ -148,7 +148,7 @@ public class EditorToolsTests
         Make.Call(go.GetComponent<TestDirttrigger>(), "RevertQaud");
         var mesh = filter.sharedMesh;
         Assert.Equal(new[] { 0, 1, 2, 0, 2, 3 }, mesh.triangles);
-        Assert.True(mesh.bounds.center == new Vector3(0.5f, 0.5f, 5) && mesh.bounds.size == new Vector3(1, 1, 0));
+        Assert.True(mesh.bounds.center == new Vector3(0.5f, 0.5f, 0) && mesh.bounds.size == new Vector3(1, 1, 0));
         var trigger = go.GetComponent<TestDirttrigger>();
         trigger.mc = go.AddComponent<MeshCollider>();
         Make.Call(trigger, "AddVertex", new ContactPoint { normal = -Vector3.forward });

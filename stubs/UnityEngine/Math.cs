@@ -154,6 +154,8 @@ namespace UnityEngine
 
         float this[int r, int c] => m == null ? (r == c ? 1f : 0f) : m[r * 4 + c];
 
+        public static Matrix4x4 identity => new Matrix4x4();
+
         public static Matrix4x4 TRS(Vector3 pos, Quaternion q, Vector3 s)
         {
             var c0 = q * new Vector3(s.x, 0, 0);

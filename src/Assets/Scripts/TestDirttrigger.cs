@@ -56,7 +56,7 @@ public class TestDirttrigger : MonoBehaviour
         mf.sharedMesh.vertices = new Vector3[0];
         var ci = new CombineInstance();
         ci.mesh = temp;
-        ci.transform = mf.transform.localToWorldMatrix;
+        ci.transform = Matrix4x4.identity;
         mf.sharedMesh.CombineMeshes(new[] { ci });
         mf.sharedMesh.UploadMeshData(true);
     }
