@@ -30,10 +30,10 @@ public class ResetObstacles : MonoBehaviour
 
     void OnEnable()
     {
-        Reset();
+        ResetPositions();
     }
 
-    void Reset()
+    void ResetPositions()
     {
         for (int i = 0; i < moveObjectsTransforms.Count; i++)
         {
